@@ -157,18 +157,18 @@ namespace KNmPadseBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] arrData;
-
-            if (!(Data is DBNull))
-                arrData = (object[])Data;
-            else
-            {
-                arrData = new object[1];
-                arrData[0] = "";
-            }
+            object[] arrData = null;
 
             try
             {
+                if (!(Data is DBNull))
+                    arrData = (object[])Data;
+                else
+                {
+                    arrData = new object[1];
+                    arrData[0] = "";
+                }
+
                 return com.AS_DataRequest(ProviderName, arrData);
                 
             }
