@@ -48,8 +48,8 @@ namespace KNmPadseBD
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             // A fault is a server-side error reported over a working channel, so it is passed on
-            // without reconnecting; communication and timeout failures reconnect, log in again and
-            // retry once.
+            // without reconnecting; communication failures reconnect, log in again and retry once,
+            // and a timeout reconnects but is raised, as the delta may already have been applied.
             try
             {
                 object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
@@ -80,11 +80,7 @@ namespace KNmPadseBD
             catch (TimeoutException oTE)
             {
                 InicializaServer();
-                object res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res == null)
-                    return DBNull.Value;
-                else
-                    return res;
+                throw new COMException(oTE.GetType().FullName + oTE.Message);
             }
             catch (Exception Ex)
             {
@@ -333,8 +329,8 @@ namespace KNmPadseBD
         }
 
         /// <summary>
-        /// Must be called before any other method; it creates a new channel each time without
-        /// closing the one it replaces.
+        /// Must be called before any other method; it creates a new channel each time and aborts
+        /// the one it replaces.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
@@ -342,6 +338,8 @@ namespace KNmPadseBD
             g_valueB = valueB;
 
             KactusDiscovery.ServiceWrapper<IKNmPadseWCF> oService = new KactusDiscovery.ServiceWrapper<IKNmPadseWCF>(valueA, valueB);
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = oService.Channel;
 
         }
@@ -560,8 +558,8 @@ namespace KNmPadseBD
 
 
         /// <summary>
-        /// Retries once after reconnecting on communication or timeout failures, so a statement
-        /// whose first attempt reached the server may run twice.
+        /// Retries once after reconnecting on communication failures; a timeout reconnects but is
+        /// raised, as the statement may already have run.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -593,10 +591,7 @@ namespace KNmPadseBD
             catch (TimeoutException oTE)
             {
                 InicializaServer();
-                arrData1 = (object[])pDataIN;
-                intReturn1 = com.EjecutarSQL(arrData1, out arrDataOut1, out pStError);
-                pDataOUT = arrDataOut1;
-                return intReturn1;
+                throw new COMException(oTE.GetType().FullName + "  " + oTE.Message);
             }
             catch (Exception Ex)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -69,6 +70,27 @@ namespace KNmPadseBD.Tests
         private static string Texto(object pObjFilas)
         {
             return Encoding.UTF8.GetString((byte[])pObjFilas);
+        }
+
+        /// <summary>
+        /// The stand-in's console: the first call it prints that starts with g_llamada aborts that
+        /// session's channel, so the call runs but its reply is lost; it counts those calls.
+        /// </summary>
+        private class ConsolaQueCorta : StringWriter
+        {
+            private readonly string g_llamada;
+            public int g_veces = 0;
+
+            public ConsolaQueCorta(string pStLlamada)
+            {
+                g_llamada = pStLlamada;
+            }
+
+            public override void WriteLine(string value)
+            {
+                if (value.StartsWith(g_llamada) && ++g_veces == 1)
+                    OperationContext.Current.Channel.Abort();
+            }
         }
 
         #endregion
@@ -180,9 +202,29 @@ namespace KNmPadseBD.Tests
             g_host.Close();
             g_host = AppServer.Programa.Iniciar(g_puerto);
             Assert.Equal("1;Ana", Leer("RECONEXION"));
-            g_host.Close();
-            g_host = AppServer.Programa.Iniciar(g_puerto);
-            Assert.Equal(0, g_padse.EjecutarSQL(new object[] { "SELECT 1" }, out g_salida, out g_error));
+        }
+
+        [Fact]
+        public void Si_se_pierde_la_respuesta_no_se_repiten_la_sentencia_ni_la_escritura()
+        {
+            Escribir("PERDIDA", "1;Ana");
+            TextWriter oSalida = Console.Out;
+            ConsolaQueCorta oSentencia = new ConsolaQueCorta("EjecutarSQL");
+            ConsolaQueCorta oEscritura = new ConsolaQueCorta("AS_ApplyUpdates PERDIDA");
+            try
+            {
+                Console.SetOut(oSentencia);
+                Assert.Throws<COMException>(() => g_padse.EjecutarSQL(new object[] { "INSERT 1" }, out g_salida, out g_error));
+                Assert.Equal(1, oSentencia.g_veces);
+                Assert.Equal(0, g_padse.EjecutarSQL(new object[] { "SELECT 1" }, out g_salida, out g_error));
+                Console.SetOut(oEscritura);
+                Assert.Throws<COMException>(() => g_padse.AS_ApplyUpdates("PERDIDA", "2;Luis", 0, out g_cantidad, ref g_owner));
+                Assert.Equal("1;Ana\n2;Luis", Leer("PERDIDA"));
+            }
+            finally
+            {
+                Console.SetOut(oSalida);
+            }
         }
 
         [Fact]
