@@ -11,7 +11,7 @@ namespace KNmPadseBD
     [Guid("DD79FF16-7BFC-4DFA-BCB6-B6D0ECE185D0")]
     public interface IKNmPadse
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -38,8 +38,8 @@ namespace KNmPadseBD
         /// Endpoint settings kept from Set_Appserver so a reconnect builds the channel with the
         /// same values.
         /// </summary>
-        private string g_valueA = null;
-        private string g_valueB = null;
+        private string g_servidor = null;
+        private string g_puerto = null;
 
         #region "** 2. Metodos **"
 
@@ -320,7 +320,7 @@ namespace KNmPadseBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
 
             // ProgramLogin swallows communication and timeout failures and returns 0, so a login
             // that never reached the server does not raise here.
@@ -332,12 +332,12 @@ namespace KNmPadseBD
         /// Must be called before any other method; it creates a new channel each time and aborts
         /// the one it replaces.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
 
-            KactusDiscovery.ServiceWrapper<IKNmPadseWCF> oService = new KactusDiscovery.ServiceWrapper<IKNmPadseWCF>(valueA, valueB);
+            KactusDiscovery.ServiceWrapper<IKNmPadseWCF> oService = new KactusDiscovery.ServiceWrapper<IKNmPadseWCF>(pStServidor, pStPuerto);
             if (com != null)
                 ((IClientChannel)com).Abort();
             com = oService.Channel;

@@ -3,8 +3,8 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Builds the WCF client channel for contract T at net.tcp://valueA:valueB/ followed by the
-    /// contract's name; valueA is the server's host name and valueB its TCP port.
+    /// Builds the WCF client channel for contract T at net.tcp://pStServidor:pStPuerto/ followed by
+    /// the contract's name; pStServidor is the server's host name and pStPuerto its TCP port.
     /// </summary>
     public class ServiceWrapper<T>
     {
@@ -19,9 +19,9 @@ namespace KactusDiscovery
 
         #region "** 2. Metodos **"
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
-            EndpointAddress oDireccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress oDireccion = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name);
             ChannelFactory<T> oFactory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), oDireccion);
             Channel = oFactory.CreateChannel();
         }
