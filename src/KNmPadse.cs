@@ -181,7 +181,7 @@ namespace KNmPadseBD
             {
                 // Unlike ApplyUpdates and GetRecords, a timeout here is not retried; the caller
                 // gets the inactivity message and has to sign in again.
-                throw new COMException(oTE.GetType().FullName + Message);
+                throw new COMException(oTE.GetType().FullName + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -208,7 +208,7 @@ namespace KNmPadseBD
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + Message);
+                throw new COMException(oTE.GetType().FullName + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -234,7 +234,7 @@ namespace KNmPadseBD
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + Message);
+                throw new COMException(oTE.GetType().FullName + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -261,7 +261,7 @@ namespace KNmPadseBD
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + Message);
+                throw new COMException(oTE.GetType().FullName + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -292,7 +292,7 @@ namespace KNmPadseBD
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + Message);
+                throw new COMException(oTE.GetType().FullName + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -302,7 +302,7 @@ namespace KNmPadseBD
 
 
         // **** END MIDAS *** /
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         #endregion
 
@@ -416,11 +416,11 @@ namespace KNmPadseBD
             }
             catch (CommunicationException oCE)
             {
-                throw new COMException(oCE.GetType().FullName + Message);
+                throw new COMException(oCE.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + Message);
+                throw new COMException(oTE.GetType().FullName + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -440,11 +440,11 @@ namespace KNmPadseBD
             }
             catch (CommunicationException oCE)
             {
-                throw new COMException(oCE.GetType().FullName + "  " + Message);
+                throw new COMException(oCE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + "  " + Message);
+                throw new COMException(oTE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -465,11 +465,11 @@ namespace KNmPadseBD
             }
             catch (CommunicationException oCE)
             {
-                throw new COMException(oCE.GetType().FullName + "  " + Message);
+                throw new COMException(oCE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + "  " + Message);
+                throw new COMException(oTE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -492,11 +492,11 @@ namespace KNmPadseBD
             }
             catch (CommunicationException oCE)
             {
-                throw new COMException(oCE.GetType().FullName + "  " + Message);
+                throw new COMException(oCE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + "  " + Message);
+                throw new COMException(oTE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -519,11 +519,11 @@ namespace KNmPadseBD
             }
             catch (CommunicationException oCE)
             {
-                throw new COMException(oCE.GetType().FullName + "  " + Message);
+                throw new COMException(oCE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + "  " + Message);
+                throw new COMException(oTE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception Ex)
             {
@@ -544,11 +544,11 @@ namespace KNmPadseBD
             }
             catch (CommunicationException oCE)
             {
-                throw new COMException(oCE.GetType().FullName + "  " + Message);
+                throw new COMException(oCE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException oTE)
             {
-                throw new COMException(oTE.GetType().FullName + "  " + Message);
+                throw new COMException(oTE.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception Ex)
             {
