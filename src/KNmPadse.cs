@@ -566,9 +566,6 @@ namespace KNmPadseBD
             object[] arrData;
             int intReturn;
             object[] arrDataOut;
-            object[] arrData1;
-            int intReturn1;
-            object[] arrDataOut1;
             try
             {
                 arrData = (object[])pDataIN;
@@ -583,10 +580,10 @@ namespace KNmPadseBD
             catch (CommunicationException oCE)
             {
                 InicializaServer();
-                arrData1 = (object[])pDataIN;
-                intReturn1 = com.EjecutarSQL(arrData1, out arrDataOut1, out pStError);
-                pDataOUT = arrDataOut1;
-                return intReturn1;
+                arrData = (object[])pDataIN;
+                intReturn = com.EjecutarSQL(arrData, out arrDataOut, out pStError);
+                pDataOUT = arrDataOut;
+                return intReturn;
             }
             catch (TimeoutException oTE)
             {
