@@ -510,8 +510,7 @@ namespace KNmPadseBD
             try
             {
                 object[] arrData = (object[])pDataIN;
-                int intReturn = com.GenerarRMT(arrData);
-                return intReturn;
+                return com.GenerarRMT(arrData);
             }
             catch (FaultException oFE)
             {
