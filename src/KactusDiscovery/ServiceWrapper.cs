@@ -11,7 +11,7 @@ namespace KactusDiscovery
         #region "** 1. Declaracion de variables ****"
 
         /// <summary>
-        /// The channel opened by the constructor.
+        /// The channel created by the constructor.
         /// </summary>
         public T Channel;
 
